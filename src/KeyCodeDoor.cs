@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class KeyCodeDoor : MonoBehaviour
+{
+    public void OpenDoor()
+    {
+        gameObject.SetActive(false);
+    }
+}
