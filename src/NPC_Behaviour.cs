@@ -85,8 +85,6 @@ public class NPC_Behaviour : MonoBehaviour {
         } else {
             StartCoroutine(Wait());
         }
-        // Arrival needs a step under 0.2 units per frame. At speed 10 that holds while deltaTime
-        // stays below 0.02.
         if(Vector3.Distance(waypoints[currentWaypoint].position, transform.position) < 0.1f) {
             isWaiting = true;
             animator.SetBool("isWalking", false);
@@ -101,9 +99,9 @@ public class NPC_Behaviour : MonoBehaviour {
     private void LookingForPlayer() {
         if(player != null) {
             if(playerDetectionThreshold > 0) {
-                // While in this state the alert keeps rising every frame. At 0.2 per second it
-                // goes from near zero to 5 in about 25 seconds.
-                playerDetectionThreshold += playerVisibilityIncreaseRate * Time.deltaTime;
+                // While the player is in sight the alert keeps rising every frame. At 0.2 per
+                // second it goes from near zero to 5 in about 25 seconds.
+                if(playerIsInSight) playerDetectionThreshold += playerVisibilityIncreaseRate * Time.deltaTime;
                 if(playerDetectionThreshold >= amountToCatchPlayer) {
                     Debug.Log("Game Over");
                     GameManager.instance.GameOver();
@@ -136,7 +134,7 @@ public class NPC_Behaviour : MonoBehaviour {
     }
 
     private void UpdatePlayerDetection() {
-        if(!playerIsInSight) return;
+        if(playerIsInSight) return;
         if (playerDetectionThreshold > 0) {
             playerDetectionThreshold -= playerVisibilityDecreaseRate * Time.deltaTime;
             if(playerDetectionThreshold <= 0) {
@@ -169,8 +167,8 @@ public class NPC_Behaviour : MonoBehaviour {
 
     private void Move() {
         // Uses the direction LookAt stored on the previous frame. It is normalized, so speed is in
-        // units per second.
-        transform.position += direction * speed * Time.deltaTime;
+        // units per second; a step stops at the waypoint rather than pass it.
+        transform.position += direction * Mathf.Min(speed * Time.deltaTime, Vector3.Distance(lookAt.position, transform.position));
     }
 
     private void DrawRay() {

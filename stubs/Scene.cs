@@ -24,6 +24,7 @@ namespace UnityEngine
             Input.held.Clear();
             Input.down.Clear();
             Input.mousePosition = Vector3.zero;
+            Time.deltaTime = 1f / 60;
         }
 
         // Sets a field by name, a [SerializeField] private one too, as loading a scene does.

@@ -213,11 +213,14 @@ namespace UnityEngine
         public const float Rad2Deg = 180 / MathF.PI;
 
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
+
+        public static float Min(float a, float b) => MathF.Min(a, b);
     }
 
     public static class Time
     {
-        public static float deltaTime => 1f / 60;
+        // 1/60 s unless a test sets another frame time; Scene.New sets it back.
+        public static float deltaTime { get; set; } = 1f / 60;
     }
 
     public static class Debug

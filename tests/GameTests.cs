@@ -143,12 +143,22 @@ public class GameTests
         Assert.Equal(-10, At("Guard").x, 3);
         Run("frames 60");
         Assert.True(At("Guard").x < -12);
+        // At about 29 frames a second a step of 0.35 would pass the waypoint on either side.
+        Example.Build();
+        Time.deltaTime = 0.035f;
+        Run("frames 100");
+        Assert.Equal(-10, At("Guard").x, 3);
+        Run("frames 50");
+        Assert.True(At("Guard").x < -12);
     }
 
     [Fact]
-    public void GuardThatKeepsSeeingThePlayerEndsTheGame()
+    public void GuardThatLosesThePlayerCalmsDownAndOneThatKeepsSeeingItEndsTheGame()
     {
-        Run("frames 1", "call Guard IncreaseDetectionThreshold", "frames 2900");
+        Run("frames 1", "call Guard IncreaseDetectionThreshold", "frames 600", "call Guard DecreaseDetectionThreshold", "frames 1300");
+        Assert.Equal(-10, At("Guard").x, 3);
+        Assert.False(Active("GameOverScreen"));
+        Run("call Guard IncreaseDetectionThreshold", "frames 1400");
         Assert.False(Active("GameOverScreen"));
         Run("frames 200");
         Assert.Contains("Game Over", log.ToString());
