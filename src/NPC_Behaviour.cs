@@ -39,8 +39,7 @@ public class NPC_Behaviour : MonoBehaviour {
     /// entries or PatrolMode indexes past its end.
     /// </summary>
     private void Start() {
-        Transform w = waypoints[currentWaypoint];
-        transform.position = w.position;
+        transform.position = waypoints[currentWaypoint].position;
         animator = GetComponent<Animator>();
         currentWaypoint++;
     }
